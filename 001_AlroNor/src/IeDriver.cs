@@ -238,6 +238,7 @@ namespace AlroNor
 		public bool WaitForPage()
 		{
 			WriteCaptureLogMessage( "IE Driver method WaitForPage() accessed", 0 );
+			bWaitTimerCanceled = false;
 
 			System.Timers.Timer tTimerThatNavigated = new System.Timers.Timer();
 			System.Timers.Timer tTimerThatCancels = new System.Timers.Timer();
@@ -265,9 +266,7 @@ namespace AlroNor
 				{
 					tTimerThatNavigated.Stop();
 					tTimerThatCancels.Stop();
-					// The flag is reset before returning so the next wait starts uncanceled. Since
-					// it is a shared field, a cancel that fires just as a wait completes stays set
-					// and ends the next WaitForPage call immediately.
+					// The flag is reset before returning so the next wait starts uncanceled.
 					bWaitTimerCanceled = false;
 					WriteCaptureLogMessage( "IE Driver method WaitForPage() canceled", 0 );
 					return(false);
@@ -1232,7 +1231,7 @@ namespace AlroNor
 					StringArray = new string[] {"Unable to set drop box value. Possible causes: Drop box ", DropBoxName, " not found or ", SelectedValue, " is an invalid selection in the drop box"};
 					System.Console.WriteLine( string.Concat( StringArray ) );
 
-					WriteCaptureLogMessage( "IE Driver method SetDropBoxSelectedValue() complete", 0 );
+					break;
 				}
 			}
 
@@ -1282,6 +1281,7 @@ namespace AlroNor
 							}
 							else if (ElemX.innerText.Trim().Length == 0)    
 							{
+								lit = 0;
 								break;
 							}
 							else 
@@ -1300,6 +1300,7 @@ namespace AlroNor
 				else	// can't find drop box
 				{
 					WriteCaptureLogMessage( "Could not find drop box '" + sDropBoxName + "'", 0 );
+					lit = 0;
 				}
 			}
 
@@ -1350,6 +1351,7 @@ namespace AlroNor
 							}
 							else if (ElemX.innerText.Trim().Length == 0)    
 							{
+								lit = 0;
 								break;
 							}
 							else 
@@ -1359,6 +1361,8 @@ namespace AlroNor
 						}
 					}
 				}
+
+				if( bFoundDropBox == false ) lit = 0;
 			}
 
 			if( bFoundDropBox )
@@ -1377,9 +1381,9 @@ namespace AlroNor
 		}
 
 		/// <summary>
-		/// The event is fired on the document that holds the select element, not on the select
-		/// element itself. It fires only when an onchange handler is present, meaning onchange is
-		/// not DBNull.
+		/// The event is fired on the select element, with an event object from the document that
+		/// holds it. It fires only when an onchange handler is present, meaning onchange is not
+		/// DBNull.
 		/// </summary>
 		public void FireEventForDropBox( string DropBoxName, string EventName, bool bWait )
 		{
@@ -1391,7 +1395,7 @@ namespace AlroNor
 			   mshtml.IHTMLDocument4 thisDoc = Combo.document as mshtml.IHTMLDocument4; 
 				object Empty=null;
 				object eventObj = thisDoc.CreateEventObject( ref Empty ); 
-				thisDoc.FireEvent( EventName, ref eventObj ); 
+				Combo.FireEvent( EventName, ref eventObj ); 
 
 				if( bWait == true )
 				{
@@ -1931,9 +1935,7 @@ namespace AlroNor
 								{
 									if( sRangeX != null )
 									{
-										// Only szHTML is upper-cased here, so range entries match
-										// only when given in upper case.
-										if( szHTML.ToUpper().IndexOf( sRangeX ) >= 0 )
+										if( szHTML.ToUpper().IndexOf( sRangeX.ToUpper() ) >= 0 )
 										{	
 											WriteCaptureLogMessage( "Found file name '" + szText + "'", 0 );
 											sFileNames[iCount] = szText;
