@@ -257,7 +257,6 @@ namespace mshtml
 		public override string outerText
 		{
 			get { return( Input.Type == "submit" || Input.Type == "button" || Input.Type == "reset" ? Input.Value : base.outerText ); }
-			set { base.outerText = value; }
 		}
 
 		public void focus()
