@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using AngleSharp;
@@ -59,6 +60,7 @@ namespace SHDocVw
 		string szNavigated = "", szNavigatedHref = "";
 		CancellationTokenSource LoadCancel = null;
 		volatile bool bBusy = false;
+		bool bQuit = false;
 
 		public int HWND { get; } = Interlocked.Increment( ref iLastHandle );
 		public bool Visible { get; set; }
@@ -121,9 +123,14 @@ namespace SHDocVw
 			bBusy = false;
 		}
 
+		/// <summary>
+		/// Closes the window; a window that is closed refuses to quit again, as the browser does.
+		/// </summary>
 		public void Quit()
 		{
+			if( bQuit ) throw new COMException( "The browser window has been closed." );
 			Stop();
+			bQuit = true;
 		}
 
 		internal void Load( string szUrl, bool bAddToHistory )

@@ -48,6 +48,14 @@ namespace AlroNor.Tests
 			return( Slots.Where( S => S != null ).ToArray() );
 		}
 
+		[System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining )]
+		WeakReference OpenAndQuit()
+		{
+			IeDriver Driver = Open( null );
+			Driver.Quit();
+			return( new WeakReference( Driver ) );
+		}
+
 		[Fact]
 		public void BrowserWindowStopsALoadAndQuits()
 		{
@@ -59,7 +67,11 @@ namespace AlroNor.Tests
 			Assert.True( Driver.CheckAndWaitForPageRefresh( 0 ) );
 			Assert.Equal( Page( "form.html" ), Driver.GetLocationUrl() );
 			Driver.Quit();
-			Driver.Quit();
+			// The finalizer leaves a window that Quit closed alone.
+			WeakReference Closed = OpenAndQuit();
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+			Assert.False( Closed.IsAlive );
 		}
 
 		[Fact]

@@ -38,8 +38,9 @@ namespace AlroNor
 
 		public IeDriver()
 		{
-			// The browser object is created here and released by Quit in the finalizer, so one
-			// driver instance owns exactly one Internet Explorer window for its lifetime.
+			// The browser object is created here and released by Quit, or by the finalizer if Quit
+			// was not called, so one driver instance owns exactly one Internet Explorer window for
+			// its lifetime.
 			ieMain = new SHDocVw.InternetExplorerClass();
 		}
 
@@ -60,15 +61,19 @@ namespace AlroNor
 		/// <summary>
 		/// InitializeCaptureLog must be called first; every public method logs through
 		/// IedXmlCaptureWriter. Flush runs after each element so the log on disk is current even if
-		/// the process dies mid-run. iMode does not affect the output.
+		/// the process dies mid-run. The writer is locked while it writes, since the wait timers log
+		/// from their own threads. iMode does not affect the output.
 		/// </summary>
 		public void WriteCaptureLogMessage( string szLogMessage, int iMode )
 		{
 			// The timestamp is the local long time only, with no date. Example: "[2:05:07 PM] URL
 			// Match".
 			string szTimeStamp = "[" + DateTime.Now.ToLongTimeString() + "] ";
-			IedXmlCaptureWriter.WriteElementString( IED_LOG_MESSAGE, szTimeStamp + szLogMessage );
-			IedXmlCaptureWriter.Flush();
+			lock( IedXmlCaptureWriter )
+			{
+				IedXmlCaptureWriter.WriteElementString( IED_LOG_MESSAGE, szTimeStamp + szLogMessage );
+				IedXmlCaptureWriter.Flush();
+			}
 		}
 
 		/// <summary>
@@ -95,6 +100,7 @@ namespace AlroNor
 		public void Quit()
 		{
 			ieMain.Quit();
+			GC.SuppressFinalize( this );
 		}
 		
 		public void Stop()
@@ -281,8 +287,8 @@ namespace AlroNor
 		}
 
 		/// <summary>
-		/// Runs on a thread-pool thread, so log writes from here can interleave with writes from
-		/// the waiting thread on the same XmlTextWriter.
+		/// Runs on a thread-pool thread; WriteCaptureLogMessage locks the writer against the other
+		/// threads that log.
 		/// </summary>
 		private void OnWaitTimer( object source, System.Timers.ElapsedEventArgs e )
 		{
@@ -1078,7 +1084,7 @@ namespace AlroNor
 			mshtml.HTMLDocument Document = (mshtml.HTMLDocument)ieMain.Document;
 
 			// Create a text file (.txt file)
-			StreamWriter WebHtmlFile = new StreamWriter( FilePathName );
+			using StreamWriter WebHtmlFile = new StreamWriter( FilePathName );
 			WebHtmlFile.Write( Document.body.innerText );
 			WebHtmlFile.Close();
 
@@ -1096,7 +1102,7 @@ namespace AlroNor
 			mshtml.HTMLDocument Document = (mshtml.HTMLDocument)ieMain.Document;
 
 			// Create an HTML file (.html file)
-			StreamWriter WebHtmlFile = new StreamWriter( FilePathName );
+			using StreamWriter WebHtmlFile = new StreamWriter( FilePathName );
 			WebHtmlFile.Write( Document.body.innerHTML );
 			WebHtmlFile.Close();
 
