@@ -219,19 +219,19 @@ namespace AlroNor
 		public void WaitForPageLoad()
 		{
 			WriteCaptureLogMessage( "IE Driver method WaitForPageLoad() accessed", 0 );
-			System.Timers.Timer tTimerThatNavigated = new System.Timers.Timer();
+			System.Timers.Timer tTimerThatWaits = new System.Timers.Timer();
 
 			// Wait time of 5 seconds
-			tTimerThatNavigated.Elapsed += new System.Timers.ElapsedEventHandler(OnWaitTimer);
-			tTimerThatNavigated.Interval = 5000;	
-			tTimerThatNavigated.Start();
+			tTimerThatWaits.Elapsed += new System.Timers.ElapsedEventHandler(OnWaitTimer);
+			tTimerThatWaits.Interval = 5000;	
+			tTimerThatWaits.Start();
 
 			do
 			{
 				// WaitingForPage
 			} while( ( ieMain.ReadyState != SHDocVw.tagREADYSTATE.READYSTATE_COMPLETE ) || ( ieMain.Busy ) );
 
-			tTimerThatNavigated.Stop();
+			tTimerThatWaits.Stop();
 			WriteCaptureLogMessage( "IE Driver method WaitForPageLoad() complete", 0 );
 		}
 
@@ -246,13 +246,13 @@ namespace AlroNor
 			WriteCaptureLogMessage( "IE Driver method WaitForPage() accessed", 0 );
 			bWaitTimerCanceled = false;
 
-			System.Timers.Timer tTimerThatNavigated = new System.Timers.Timer();
+			System.Timers.Timer tTimerThatWaits = new System.Timers.Timer();
 			System.Timers.Timer tTimerThatCancels = new System.Timers.Timer();
 
 			// Wait timer
-			tTimerThatNavigated.Elapsed += new System.Timers.ElapsedEventHandler(OnWaitTimer);
-			tTimerThatNavigated.Interval = 5000; // 5 seconds
-			tTimerThatNavigated.Start();
+			tTimerThatWaits.Elapsed += new System.Timers.ElapsedEventHandler(OnWaitTimer);
+			tTimerThatWaits.Interval = 5000; // 5 seconds
+			tTimerThatWaits.Start();
 
 			// Cancel timer
 			tTimerThatCancels.Elapsed += new System.Timers.ElapsedEventHandler(OnCancelTimer);
@@ -270,7 +270,7 @@ namespace AlroNor
 			{
 				if( bWaitTimerCanceled == true )
 				{
-					tTimerThatNavigated.Stop();
+					tTimerThatWaits.Stop();
 					tTimerThatCancels.Stop();
 					// The flag is reset before returning so the next wait starts uncanceled.
 					bWaitTimerCanceled = false;
@@ -279,7 +279,7 @@ namespace AlroNor
 				}
 			}
 
-			tTimerThatNavigated.Stop();
+			tTimerThatWaits.Stop();
 			tTimerThatCancels.Stop();
 
 			WriteCaptureLogMessage( "IE Driver method WaitForPage() complete", 0 );
@@ -1119,11 +1119,11 @@ namespace AlroNor
 		{
 			WriteCaptureLogMessage( "IE Driver method SetDropBoxSelectedValue() accessed", 0 );
 
-			int lit = -1;
+			int iLoopState = -1;
 			bool Found=false;
 
-			// lit never changes, so this outer loop ends only through a return.
-			while( lit == -1 )
+			// iLoopState never changes, so this outer loop ends only through a return.
+			while( iLoopState == -1 )
 			{
 				mshtml.HTMLDocument Document = (mshtml.HTMLDocument)ieMain.Document;
 
@@ -1189,10 +1189,10 @@ namespace AlroNor
 		{
 			WriteCaptureLogMessage( "IE Driver method SetDropBoxSelectedValue() accessed", 0 );
 
-			int lit = -1;
+			int iLoopState = -1;
 			bool Found=false;
 
-			while( lit == -1 )
+			while( iLoopState == -1 )
 			{
 				mshtml.HTMLDocument Document = (mshtml.HTMLDocument)ieMain.Document;
 
@@ -1253,10 +1253,10 @@ namespace AlroNor
 		{
 			WriteCaptureLogMessage( "IE Driver method SetDropBoxWithFilter() accessed", 0 );
 
-			int lit = -1;
+			int iLoopState = -1;
 			bool bFoundDropBox = false;
 
-			while( lit == -1 )
+			while( iLoopState == -1 )
 			{
 				mshtml.HTMLDocument Document = (mshtml.HTMLDocument)ieMain.Document;
 		
@@ -1287,7 +1287,7 @@ namespace AlroNor
 							}
 							else if (ElemX.innerText.Trim().Length == 0)    
 							{
-								lit = 0;
+								iLoopState = 0;
 								break;
 							}
 							else 
@@ -1306,7 +1306,7 @@ namespace AlroNor
 				else	// can't find drop box
 				{
 					WriteCaptureLogMessage( "Could not find drop box '" + sDropBoxName + "'", 0 );
-					lit = 0;
+					iLoopState = 0;
 				}
 			}
 
@@ -1322,11 +1322,11 @@ namespace AlroNor
 		{
 			WriteCaptureLogMessage( "IE Driver method SetDropBoxWithFilters() accessed", 0 );
 
-			int lit = -1;
+			int iLoopState = -1;
 			bool bFoundDropBox = false;
 			string[] StringArray;
 
-			while( lit == -1 )
+			while( iLoopState == -1 )
 			{
 				mshtml.HTMLDocument Document = (mshtml.HTMLDocument)ieMain.Document;
 		
@@ -1357,7 +1357,7 @@ namespace AlroNor
 							}
 							else if (ElemX.innerText.Trim().Length == 0)    
 							{
-								lit = 0;
+								iLoopState = 0;
 								break;
 							}
 							else 
@@ -1368,7 +1368,7 @@ namespace AlroNor
 					}
 				}
 
-				if( bFoundDropBox == false ) lit = 0;
+				if( bFoundDropBox == false ) iLoopState = 0;
 			}
 
 			if( bFoundDropBox )
