@@ -1131,7 +1131,6 @@ namespace AlroNor
 				Found=false;
 				System.Collections.IEnumerator myEnumerator = Elems.GetEnumerator();
 				mshtml.IHTMLElement ElemX;
-				string[] StringArray;
 				while ( myEnumerator.MoveNext() )
 				{
 					ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
@@ -1143,8 +1142,7 @@ namespace AlroNor
 							Found=true;
 							if( ElemX.innerText.Trim().ToUpper().StartsWith( SelectedValue.Trim().ToUpper() ) )
 							{
-								StringArray = new string[] {"Found option '", SelectedValue, "' for drop box '", DropBoxName, "'"};
-								WriteCaptureLogMessage( string.Concat( StringArray ), 0 );
+								WriteCaptureLogMessage( "Found option '" + SelectedValue + "' for drop box '" + DropBoxName + "'", 0 );
 								WriteCaptureLogMessage( "IE Driver method SetDropBoxSelectedValue() complete", 0 );
 								return(true);
 							}
@@ -1167,10 +1165,8 @@ namespace AlroNor
 
 				if( Found == false )
 				{
-					StringArray = new string[] {"Could not find option '", SelectedValue, "' for drop box '", DropBoxName, "'"};
-					WriteCaptureLogMessage( string.Concat( StringArray ), 0 );
-					StringArray = new string[] {"Unable to set drop box value. Possible causes: Drop box ", DropBoxName, " not found or ", SelectedValue, " is an invalid selection in the drop box"};
-					System.Console.WriteLine( string.Concat( StringArray ) );
+					WriteCaptureLogMessage( "Could not find option '" + SelectedValue + "' for drop box '" + DropBoxName + "'", 0 );
+					System.Console.WriteLine( "Unable to set drop box value. Possible causes: Drop box " + DropBoxName + " not found or " + SelectedValue + " is an invalid selection in the drop box" );
 
 					WriteCaptureLogMessage( "IE Driver method SetDropBoxSelectedValue() complete", 0 );
 					return(false);	// can't find drop box or value
@@ -1200,7 +1196,6 @@ namespace AlroNor
 				Found=false;
 				System.Collections.IEnumerator myEnumerator = Elems.GetEnumerator();
 				mshtml.IHTMLElement ElemX;
-				string[] StringArray;
 				while ( myEnumerator.MoveNext() )
 				{
 					ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
@@ -1212,8 +1207,7 @@ namespace AlroNor
 							Found=true;
 							if( ElemX.innerText.Trim().ToUpper().StartsWith( SelectedValue.Trim().ToUpper() ) )
 							{
-								StringArray = new string[] {"Found option '", SelectedValue, "' for drop box '", DropBoxName, "'"};
-								WriteCaptureLogMessage( string.Concat( StringArray ), 0 );
+								WriteCaptureLogMessage( "Found option '" + SelectedValue + "' for drop box '" + DropBoxName + "'", 0 );
 								WriteCaptureLogMessage( "IE Driver method SetDropBoxSelectedValue() complete", 0 );
 								return(ElemX.innerHTML);
 							}
@@ -1232,10 +1226,8 @@ namespace AlroNor
 
 				if( Found == false )
 				{
-					StringArray = new string[] {"Could not find option '", SelectedValue, "' for drop box '", DropBoxName, "'"};
-					WriteCaptureLogMessage( string.Concat( StringArray ), 0 );
-					StringArray = new string[] {"Unable to set drop box value. Possible causes: Drop box ", DropBoxName, " not found or ", SelectedValue, " is an invalid selection in the drop box"};
-					System.Console.WriteLine( string.Concat( StringArray ) );
+					WriteCaptureLogMessage( "Could not find option '" + SelectedValue + "' for drop box '" + DropBoxName + "'", 0 );
+					System.Console.WriteLine( "Unable to set drop box value. Possible causes: Drop box " + DropBoxName + " not found or " + SelectedValue + " is an invalid selection in the drop box" );
 
 					break;
 				}
@@ -1264,7 +1256,6 @@ namespace AlroNor
 				bFoundDropBox = false;
 				System.Collections.IEnumerator myEnumerator = Elems.GetEnumerator();
 				mshtml.IHTMLElement ElemX;
-				string[] StringArray;
 				while ( myEnumerator.MoveNext() )
 				{
 					ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
@@ -1280,8 +1271,7 @@ namespace AlroNor
 							if( ( ElemX.innerText.Trim().ToUpper().StartsWith( sSelectedValue.Trim().ToUpper() ) ) &&
 								( ElemX.innerText.Trim().ToUpper().IndexOf( sFilter.Trim().ToUpper() ) > 0 ) )
 							{
-								StringArray = new string[] {"Found option '", sSelectedValue, "' with filter '", sFilter, "'"};
-								WriteCaptureLogMessage( string.Concat( StringArray ), 0 );
+								WriteCaptureLogMessage( "Found option '" + sSelectedValue + "' with filter '" + sFilter + "'", 0 );
 								WriteCaptureLogMessage( "IE Driver method SetDropBoxWithFilter() complete", 0 );
 								return(ElemX.innerHTML);
 							}
@@ -1300,8 +1290,7 @@ namespace AlroNor
 
 				if( bFoundDropBox )
 				{
-					StringArray = new string[] {"Could not find options '", sSelectedValue, "', '", sFilter, "'"};
-					WriteCaptureLogMessage( string.Concat( StringArray ), 0 );
+					WriteCaptureLogMessage( "Could not find options '" + sSelectedValue + "', '" + sFilter + "'", 0 );
 				}
 				else	// can't find drop box
 				{
@@ -1324,7 +1313,6 @@ namespace AlroNor
 
 			int iLoopState = -1;
 			bool bFoundDropBox = false;
-			string[] StringArray;
 
 			while( iLoopState == -1 )
 			{
@@ -1350,8 +1338,7 @@ namespace AlroNor
 								( ElemX.innerText.Trim().ToUpper().IndexOf( sFilter1.Trim().ToUpper() ) > 0 ) &&
 								( ElemX.innerText.Trim().ToUpper().IndexOf( sFilter2.Trim().ToUpper() ) > 0 ) )
 							{
-								StringArray = new string[] {"Found option '", sSelectedValue, "' with filters '", sFilter1, "' and '", sFilter2, "'"};
-								WriteCaptureLogMessage( string.Concat( StringArray ), 0 );
+								WriteCaptureLogMessage( "Found option '" + sSelectedValue + "' with filters '" + sFilter1 + "' and '" + sFilter2 + "'", 0 );
 								WriteCaptureLogMessage( "IE Driver method SetDropBoxWithFilters() complete", 0 );
 								return(ElemX.innerHTML);
 							}
@@ -1373,13 +1360,11 @@ namespace AlroNor
 
 			if( bFoundDropBox )
 			{
-				StringArray = new string[] {"Could not find options '", sSelectedValue, "' with filters '", sFilter1, "' and '", sFilter2, "'"};
-				WriteCaptureLogMessage( string.Concat( StringArray ), 0 );
+				WriteCaptureLogMessage( "Could not find options '" + sSelectedValue + "' with filters '" + sFilter1 + "' and '" + sFilter2 + "'", 0 );
 			}
 			else	// can't find drop box
 			{
-				StringArray = new string[] {"Could not find options '", sSelectedValue, "' with filters '", sFilter1, "' and '", sFilter2, "'"};
-				WriteCaptureLogMessage( string.Concat( StringArray ), 0 );
+				WriteCaptureLogMessage( "Could not find options '" + sSelectedValue + "' with filters '" + sFilter1 + "' and '" + sFilter2 + "'", 0 );
 			}
 
 			WriteCaptureLogMessage( "IE Driver method SetDropBoxWithFilters() complete", 0 );
