@@ -735,7 +735,7 @@ namespace AlroNor
 			
 			foreach ( mshtml.IHTMLElement ElemX in Elems )
 			{
-				if( ElemX.tagName.ToUpper().Equals( ("A").ToUpper() ) )
+				if( ElemX.tagName.ToUpper().Equals( "A" ) )
 				{
 					string szElementHTML = ElemX.outerHTML;
 					if( szElementHTML.ToUpper().IndexOf( sLinkName.ToUpper() ) >= 0 )
@@ -909,7 +909,7 @@ namespace AlroNor
 			while ( myEnumerator.MoveNext() )
 			{
 				ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-				if( ElemX.tagName.ToUpper().Equals( ("A").ToUpper() ) )
+				if( ElemX.tagName.ToUpper().Equals( "A" ) )
 				{
 					szElementHTML = ElemX.outerHTML;
 					if( ( szElementHTML.ToUpper().IndexOf( sLinkName.ToUpper() ) >= 0 ) &&
@@ -1004,7 +1004,7 @@ namespace AlroNor
 			while ( myEnumerator.MoveNext() )
 			{
 				ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-				if( ElemX.tagName.ToUpper().Equals( ("A").ToUpper() ) )
+				if( ElemX.tagName.ToUpper().Equals( "A" ) )
 				{
 					szElementHTML = ElemX.outerHTML;
 					if( ( szElementHTML.ToUpper().IndexOf( sLinkName.ToUpper() ) >= 0 ) &&
@@ -1134,7 +1134,7 @@ namespace AlroNor
 				while ( myEnumerator.MoveNext() )
 				{
 					ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-					if( ElemX.tagName.ToUpper() == ("OPTION").ToUpper() )
+					if( ElemX.tagName.ToUpper() == "OPTION" )
 					{
 						if( ( ElemX.outerHTML.ToUpper().IndexOf( " SELECTED" ) > 0 ) &&
 							( ElemX.parentElement.outerHTML.ToUpper().IndexOf( DropBoxName.ToUpper() ) > 0 ) )
@@ -1199,7 +1199,7 @@ namespace AlroNor
 				while ( myEnumerator.MoveNext() )
 				{
 					ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-					if( ElemX.tagName.ToUpper() == ("OPTION").ToUpper() )
+					if( ElemX.tagName.ToUpper() == "OPTION" )
 					{
 						if( ( ElemX.outerHTML.ToUpper().IndexOf( " SELECTED" ) > 0 ) &&
 							( ElemX.parentElement.outerHTML.ToUpper().IndexOf( DropBoxName.ToUpper() ) > 0 ) )
@@ -1259,7 +1259,7 @@ namespace AlroNor
 				while ( myEnumerator.MoveNext() )
 				{
 					ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-					if( ElemX.tagName.ToUpper() == ("OPTION").ToUpper() )
+					if( ElemX.tagName.ToUpper() == "OPTION" )
 					{
 						if( ( ElemX.outerHTML.ToUpper().IndexOf( " SELECTED" ) > 0 ) &&
 							( ElemX.parentElement.outerHTML.ToUpper().IndexOf( sDropBoxName.ToUpper() ) > 0 ) )
@@ -1325,7 +1325,7 @@ namespace AlroNor
 				while ( myEnumerator.MoveNext() )
 				{
 					ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-					if( ElemX.tagName.ToUpper() == ("OPTION").ToUpper() )
+					if( ElemX.tagName.ToUpper() == "OPTION" )
 					{
 						if( ( ElemX.outerHTML.ToUpper().IndexOf( " SELECTED" ) > 0 ) &&
 							( ElemX.parentElement.outerHTML.ToUpper().IndexOf( sDropBoxName.ToUpper() ) > 0 ) )
@@ -1553,7 +1553,7 @@ namespace AlroNor
 			while ( myEnumerator.MoveNext() )
 			{
 				ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-				if( ElemX.tagName.ToUpper().Equals( ("A").ToUpper() ) )
+				if( ElemX.tagName.ToUpper().Equals( "A" ) )
 				{
 					ElementHTML = ElemX.outerHTML;
 					foreach( string FileTypeX in FileTypes )
@@ -1591,7 +1591,7 @@ namespace AlroNor
 			while ( myEnumerator.MoveNext() )
 			{
 				ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-				if( ElemX.tagName.ToUpper().Equals( ("A").ToUpper() ) )
+				if( ElemX.tagName.ToUpper().Equals( "A" ) )
 				{
 					ElementHTML = ElemX.outerHTML;
 					foreach( string FileTypeX in FileTypes )
@@ -1626,7 +1626,7 @@ namespace AlroNor
 			while ( myEnumerator.MoveNext() )
 			{
 				ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-				if( ElemX.tagName.ToUpper().Equals( ("A").ToUpper() ) )
+				if( ElemX.tagName.ToUpper().Equals( "A" ) )
 				{
 					ElementHTML = ElemX.outerHTML;
 					foreach( string FileTypeX in FileTypes )
@@ -1665,7 +1665,7 @@ namespace AlroNor
 			while ( myEnumerator.MoveNext() )
 			{
 				ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-				if( ElemX.tagName.ToUpper().Equals( ("A").ToUpper() ) )
+				if( ElemX.tagName.ToUpper().Equals( "A" ) )
 				{
 					ElementHTML = ElemX.outerHTML;
 					foreach( string FileTypeX in sFileTypes )
@@ -1704,7 +1704,7 @@ namespace AlroNor
 			while ( myEnumerator.MoveNext() )
 			{
 				ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-				if( ElemX.tagName.ToUpper().Equals( ("A").ToUpper() ) )
+				if( ElemX.tagName.ToUpper().Equals( "A" ) )
 				{
 					ElementHTML = ElemX.outerHTML;
 					foreach( string FileTypeX in sFileTypes )
@@ -1741,7 +1741,7 @@ namespace AlroNor
 			while ( myEnumerator.MoveNext() )
 			{
 				ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-				if( ElemX.tagName.ToUpper().Equals( ("A").ToUpper() ) )
+				if( ElemX.tagName.ToUpper().Equals( "A" ) )
 				{
 					ElementHTML = ElemX.outerHTML;
 					foreach( string FileTypeX in FileTypes )
@@ -1772,7 +1772,7 @@ namespace AlroNor
 			while ( myEnumerator.MoveNext() )
 			{
 				ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-				if( ElemX.tagName.ToUpper().Equals( ("A").ToUpper() ) )
+				if( ElemX.tagName.ToUpper().Equals( "A" ) )
 				{
 					ElementHTML = ElemX.outerHTML;
 					foreach( string FileTypeX in FileTypes )
@@ -1803,7 +1803,7 @@ namespace AlroNor
 			while ( myEnumerator.MoveNext() )
 			{
 				ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-				if( ElemX.tagName.ToUpper().Equals( ("A").ToUpper() ) )
+				if( ElemX.tagName.ToUpper().Equals( "A" ) )
 				{
 					ElementHTML = ElemX.outerHTML;
 					foreach( string FileTypeX in FileTypes )
@@ -1838,7 +1838,7 @@ namespace AlroNor
 			while ( myEnumerator.MoveNext() )
 			{
 				ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-				if( ElemX.tagName.ToUpper().Equals( ("B").ToUpper() ) )
+				if( ElemX.tagName.ToUpper().Equals( "B" ) )
 				{
 					ElementHTML = ElemX.outerHTML;
 					foreach( string FileTypeX in FileTypes )
@@ -1872,7 +1872,7 @@ namespace AlroNor
 			while ( myEnumerator.MoveNext() )
 			{
 				ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-				if( ElemX.tagName.ToUpper().Equals( ("A").ToUpper() ) )
+				if( ElemX.tagName.ToUpper().Equals( "A" ) )
 				{
 					szHTML = ElemX.outerHTML;
 					szText = ElemX.innerHTML;
@@ -1911,7 +1911,7 @@ namespace AlroNor
 			while ( myEnumerator.MoveNext() )
 			{
 				ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-				if( ElemX.tagName.ToUpper().Equals( ("A").ToUpper() ) )
+				if( ElemX.tagName.ToUpper().Equals( "A" ) )
 				{
 					szHTML = ElemX.outerHTML;
 					szText = ElemX.innerHTML;
@@ -1967,7 +1967,7 @@ namespace AlroNor
 			while ( myEnumerator.MoveNext() )
 			{
 				ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-				if( ElemX.tagName.ToUpper().Equals( ("A").ToUpper() ) && !Found )
+				if( ElemX.tagName.ToUpper().Equals( "A" ) && !Found )
 				{
 					szAnchorHtml = ElemX.outerHTML;
 					szAnchorText = ElemX.innerHTML;
@@ -1983,7 +1983,7 @@ namespace AlroNor
 						}
 					}
 				}
-				if( ElemX.tagName.ToUpper().Equals( ("TD").ToUpper() ) )
+				if( ElemX.tagName.ToUpper().Equals( "TD" ) )
 				{
 					if( Found == true )
 					{
@@ -2026,7 +2026,7 @@ namespace AlroNor
 			while ( myEnumerator.MoveNext() )
 			{
 				ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
-				if( ElemX.tagName.ToUpper().Equals( ("P").ToUpper() ) && !Found )
+				if( ElemX.tagName.ToUpper().Equals( "P" ) && !Found )
 				{
 					szHTML = ElemX.outerHTML;
 					if( ( szHTML != null ) && ( szHTML.ToUpper().IndexOf( sFilter.ToUpper() ) > 0 ) )
@@ -2034,7 +2034,7 @@ namespace AlroNor
 						Found = true;
 					}
 				}
-				if( ElemX.tagName.ToUpper().Equals( ("B").ToUpper() ) )
+				if( ElemX.tagName.ToUpper().Equals( "B" ) )
 				{
 					if( Found == true )
 					{	
