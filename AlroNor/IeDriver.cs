@@ -171,9 +171,9 @@ namespace AlroNor
 			// Missing.Value fills the optional target frame, post data and headers arguments of
 			// Navigate2.
 			object Empty = System.Reflection.Missing.Value;
-			object URL = (object)sUrl;
+			object URL = sUrl;
 			// The default enum value is 0, so no navigation flags are passed.
-			object Flags = (object)default(IeDriver.BrowserNavConstants);
+			object Flags = default( BrowserNavConstants );
 			
 			WriteCaptureLogMessage( "Attempting to access URL '" + sUrl + "'", 0 );
 
@@ -516,7 +516,6 @@ namespace AlroNor
 		{
 			WriteCaptureLogMessage( "IE Driver method EditboxGet() accessed", 0 );
 
-			mshtml.HTMLDocument document = (mshtml.HTMLDocument) ieMain.Document;
 			mshtml.HTMLInputElement webElem = GetElement( EditboxName );
 			WriteCaptureLogMessage( "Retrieved value '" + webElem.value + "' from edit box '" + EditboxName + "'", 0 );
 
@@ -528,7 +527,6 @@ namespace AlroNor
 		{
 			WriteCaptureLogMessage( "IE Driver method EditboxSet() accessed", 0 );
 
-			mshtml.HTMLDocument document = (mshtml.HTMLDocument) ieMain.Document;
 			mshtml.HTMLInputElement webElem = GetElement( EditboxName );
 			webElem.focus();
 			WriteCaptureLogMessage( "Setting value '" + Value + "' on edit box '" + EditboxName + "'", 0 );
@@ -551,7 +549,6 @@ namespace AlroNor
 		{
 			WriteCaptureLogMessage( "IE Driver method EditboxClickAndSet() accessed", 0 );
 
-			mshtml.HTMLDocument document = (mshtml.HTMLDocument) ieMain.Document;
 			mshtml.HTMLInputElement webElem = GetElement( EditboxName );
 			webElem.click();
 			webElem.value = Value;
@@ -1867,14 +1864,13 @@ namespace AlroNor
 			mshtml.IHTMLElementCollection Elems = Document.all;
 			System.Collections.IEnumerator myEnumerator = Elems.GetEnumerator();
 			mshtml.IHTMLElement ElemX;
-			string szHTML, szText;
+			string szText;
 			int iCount = 0;
 			while ( myEnumerator.MoveNext() )
 			{
 				ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
 				if( ElemX.tagName.ToUpper().Equals( "A" ) )
 				{
-					szHTML = ElemX.outerHTML;
 					szText = ElemX.innerHTML;
 					foreach( string sFileTypeX in sFileTypes )
 					{
@@ -1959,17 +1955,15 @@ namespace AlroNor
 			mshtml.IHTMLElementCollection Elems = Document.all;
 			System.Collections.IEnumerator myEnumerator = Elems.GetEnumerator();
 			mshtml.IHTMLElement ElemX;
-			string szHTML, szText;
 			int iCount = 0;
 			bool Found = false;
-			string szAnchorHtml = "", szAnchorText = "", szTdHtml = "", szTdText = "";
+			string szAnchorText = "", szTdHtml = "", szTdText = "";
 
 			while ( myEnumerator.MoveNext() )
 			{
 				ElemX = (mshtml.IHTMLElement)myEnumerator.Current;
 				if( ElemX.tagName.ToUpper().Equals( "A" ) && !Found )
 				{
-					szAnchorHtml = ElemX.outerHTML;
 					szAnchorText = ElemX.innerHTML;
 					szTdText = ElemX.innerText;
 					foreach( string sFileTypeX in sFileTypes )
@@ -1987,7 +1981,6 @@ namespace AlroNor
 				{
 					if( Found == true )
 					{
-						szHTML = ElemX.outerHTML;
 						szTdHtml = ElemX.innerHTML;
 						foreach( string sRangeX in sRange )
 						{
@@ -2001,7 +1994,6 @@ namespace AlroNor
 							}
 						}
 
-						szAnchorHtml = "";
 						szAnchorText = "";
 						szTdHtml = "";
 						szTdText = "";
