@@ -11,7 +11,7 @@ using Xunit;
 namespace AlroNor.Tests
 {
 	/// <summary>
-	/// Each job of IeDriver on the pages in pages/, through the stand-in browser.
+	/// IeDriver's methods on the pages in pages/, through the stand-in browser.
 	/// </summary>
 	public class IeDriverTests
 	{
